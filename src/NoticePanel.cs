@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class NoticePanel : MonoBehaviour
+{
+    [SerializeField] GameObject noticePanel;
+    void Start()
+    {
+        // Visibility is decided once, at scene start.
+        noticePanel.SetActive(DataManager.Instance.ShowNotice);
+    }
+}
