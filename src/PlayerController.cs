@@ -149,8 +149,9 @@ public class PlayerController : MonoBehaviour
             }
         }
         
-        // Counts down every step, so an unused press expires after 7 steps.
+        // Counts down every step, so an unused press expires after 7 steps and coyote time after 10.
         jumpBuffer--;
+        coyote--;
 
         if (!FlipManager.flipped || IsGrounded()){
             Vector2 dir = GetAnimationDirection();
@@ -163,7 +164,7 @@ public class PlayerController : MonoBehaviour
     }
 
     /// <summary>
-    /// Direction from start to where the mouse ray meets the floor mask. Returns Vector3.one when
+    /// Direction from start to where the mouse ray meets the floor mask. Returns Vector3.zero when
     /// the ray hits nothing.
     /// </summary>
     public Vector3 GetLookDirection(Vector3 start){
@@ -176,7 +177,7 @@ public class PlayerController : MonoBehaviour
             return Utils.Direction(start, hit.point);
         }
 
-        return Vector3.one;        
+        return Vector3.zero;        
     }
 
     bool IsGrounded(){

@@ -8,7 +8,7 @@ public class PrimaryItem : MonoBehaviour
 
     public void Setup(){
         // Only the y rotation is randomized. x and z keep the configured rotation.
-        Vector3 axis = new Vector3(initRotation.x, Utils.RandomFloat(0, 306), initRotation.z);
+        Vector3 axis = new Vector3(initRotation.x, Utils.RandomFloat(0, 360), initRotation.z);
         transform.rotation = Quaternion.Euler(axis);
         transform.localScale = initScale * Vector3.one;
     }

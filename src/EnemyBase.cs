@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class EnemyBase : MonoBehaviour
+{
+    public float attackDamage = 10f;
+}

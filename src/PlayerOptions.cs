@@ -1,0 +1,7 @@
+using System;
+
+[Serializable]
+public class PlayerOptions
+{
+    public Difficulty difficulty = Difficulty.normal;
+}
