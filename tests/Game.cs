@@ -12,10 +12,13 @@ using Xunit;
 
 public static class Game
 {
-    /// <summary>A new game: a fresh save folder, a fixed random seed, the Menu loaded.</summary>
+    static readonly string saves = Path.Combine(Path.GetTempPath(), "program-tests");
+
+    /// <summary>A new game: an empty save folder, a fixed random seed, the Menu loaded.</summary>
     public static void Start()
     {
-        Application.persistentDataPath = Directory.CreateTempSubdirectory().FullName;
+        if (Directory.Exists(saves)) Directory.Delete(saves, true);
+        Application.persistentDataPath = saves;
         Random.InitState(1);
         Commands.Start();
     }

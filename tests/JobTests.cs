@@ -89,6 +89,9 @@ public class JobTests
         Game.Aim(middle);
         Game.Do("wait 0.3");
         Assert.True(Vector3.Dot(player.forward, Utils.Direction(player.position, middle).To2D().normalized) > 0.95f);
+        Vector3 facing = player.forward;
+        Game.Do("value MousePosition 0 0", "wait 0.3");
+        Assert.Equal(facing, player.forward);
         Vector3 from = player.position;
         Game.Do("value Movement 1 1", "wait 0.5", "value Movement 0 0");
         Assert.True(Vector3.Distance(from, player.position) > 0.5f);
@@ -97,6 +100,7 @@ public class JobTests
         MapGrid grid = ObjectSpawner.grid;
         Game.Teleport(Enumerable.Range(grid.width, grid.width * (grid.height - 1)).Select(i => grid.CellPosition(i % grid.width, i / grid.width))
             .First(at => Game.Free(at) && grid.IsBlocked((int)(at.x / grid.cellSize), (int)(at.z / grid.cellSize) - 1)));
+        Game.Aim(new Vector3(0f, 0f, 14f));
         Game.Do("wait 1");
         float ground = player.position.z;
         Game.Do("press Jump", "wait 0.3");
@@ -106,7 +110,9 @@ public class JobTests
         Assert.True(mana < 90f);
         Assert.True(player.position.z > ground + 0.5f);
         Assert.Equal(mana / 100f, Game.Find("Mana").GetComponent<Slider>().value, 2);
-        Game.Do("release Levitate", "wait 4");
+        Game.Do("release Levitate", "wait 0.3", "press Jump", "wait 0.1");
+        Assert.True(Game.Player.GetComponent<Rigidbody>().velocity.z < 0f);
+        Game.Do("wait 4");
         Assert.Equal(100f, Game.Player.GetComponent<PlayerController>().mana);
     }
 
