@@ -52,10 +52,11 @@ namespace UnityEngine
         public T GetComponentInChildren<T>()
         {
             T found = GetComponent<T>();
-            foreach (Transform child in transform.children.Where(c => c.gameObject.activeInHierarchy))
-                if (found == null)
-                    found = child.gameObject.GetComponentInChildren<T>();
-            return found;
+            if (found != null) return found;
+            foreach (Transform child in transform.children)
+                if (child.gameObject.activeInHierarchy && (found = child.gameObject.GetComponentInChildren<T>()) != null)
+                    return found;
+            return default;
         }
 
         public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));

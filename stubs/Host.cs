@@ -285,7 +285,7 @@ namespace UnityEngine
                 Refresh(root);
         }
 
-        /// <summary>A new start: no objects, no time, no input.</summary>
+        /// <summary>A new start: no objects, time at zero and running.</summary>
         public static void Reset()
         {
             foreach (GameObject root in roots.ToArray())

@@ -22,7 +22,6 @@ namespace UnityEngine
         public static bool operator ==(Object a, Object b) => IsNull(a) || IsNull(b) ? IsNull(a) && IsNull(b) : ReferenceEquals(a, b);
         public static bool operator !=(Object a, Object b) => !(a == b);
 
-        public static GameObject Instantiate(GameObject original) => Instantiate(original, null);
         public static GameObject Instantiate(GameObject original, Transform parent) => Host.Wake(Clone(original, parent));
 
         public static GameObject Instantiate(GameObject original, Vector3 position, Quaternion rotation, Transform parent = null)

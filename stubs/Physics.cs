@@ -1,6 +1,6 @@
-// Stand-in for Unity: plain axis-aligned physics (boxes do not turn). Bodies move by velocity, forces, gravity and drag; a solid body
-// is pushed out of the solid colliders it overlaps (two bodies share the push by mass); triggers and collisions
-// are raised on both sides where one side has a body; raycasts hit the nearest box.
+// Stand-in for Unity: plain axis-aligned physics (boxes do not turn). Bodies move by velocity, forces, gravity and
+// drag; a solid body is pushed out of the solid colliders it overlaps (two bodies share the push by mass); triggers
+// and collisions are raised on both sides where one side has a body; raycasts hit the nearest box.
 using System;
 using System.Collections.Generic;
 using System.Linq;

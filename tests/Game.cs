@@ -52,7 +52,7 @@ public static class Game
     public static void Aim(Vector3 at)
     {
         Vector3 pixel = Find<Camera>().WorldToScreenPoint(at);
-        Do($"value MousePosition {pixel.x} {pixel.y}");
+        Do(FormattableString.Invariant($"value MousePosition {pixel.x} {pixel.y}"));
     }
 
     /// <summary>Waits, a frame at a time, until such an object is there; fails after that many seconds.</summary>
@@ -123,7 +123,7 @@ public static class Game
         float last = Hit.health;
         Action<float> hit = health => { taken.Add(last - health); last = health; };
         PlayerHit.OnPlayerHit += hit;
-        Do($"wait {seconds}");
+        Do(FormattableString.Invariant($"wait {seconds}"));
         PlayerHit.OnPlayerHit -= hit;
         return taken;
     }

@@ -39,7 +39,7 @@ public class RuleTests
         Game.Take("Shield");
         float unshielded = Time.time + 15f;
         Assert.All(Game.StandInAcid(1f), d => Assert.Equal(0f, d));
-        Game.Do($"wait {unshielded - Time.time - 0.5f}");
+        Game.Do(FormattableString.Invariant($"wait {unshielded - Time.time - 0.5f}"));
         Assert.Contains(Game.StandInAcid(1f), d => d > 0f);
     }
 
