@@ -43,7 +43,7 @@ public static class Scenes
         GameObject floor = Box(Obj("Floor", null, new Vector3(0f, -0.5f, 0f), "MeshDisplay"), Vector3.zero, Vector3.one, false);
         floor.layer = FloorLayer;
         floor.transform.localScale = new Vector3(20f, 1f, 20f);
-        Player(Vector3.zero);
+        Player();
         Add<Cave>(Box(Obj("Cave", null, new Vector3(0f, 0f, 8f), "Cave"), new Vector3(0f, 0.5f, 0f), new Vector3(4f, 1f, 1f), true));
         Pause<LobbyMenu>("Paused: Resume | Menu | Quit");
         Add<CoinCounter>(UI("Coins", null, ""), "counterText", null);
@@ -51,7 +51,7 @@ public static class Scenes
 
     static void Level()
     {
-        GameObject player = Player(Vector3.zero);
+        GameObject player = Player();
         GameObject projectile = Prefab(Obj("Projectile", null, Vector3.zero, "Projectile"));
         Add<Rigidbody>(projectile, "useGravity", false);
         Box(projectile, Vector3.zero, 0.3f * Vector3.one, false);
@@ -100,9 +100,9 @@ public static class Scenes
             }).gameObject);
     }
 
-    static GameObject Player(Vector3 position)
+    static GameObject Player()
     {
-        GameObject player = Box(Obj("Player", null, position, "Player"), new Vector3(0f, 0.5f, 0f), Vector3.one, false);
+        GameObject player = Box(Obj("Player", null, Vector3.zero, "Player"), new Vector3(0f, 0.5f, 0f), Vector3.one, false);
         Add<Rigidbody>(player, "useGravity", false, "drag", 2f);
         Add<PlayerInput>(player, "actions", new InputActionAsset(actions));
         var attack = new AnimationEvent { state = "Attack", functionName = "SpawnProjectile", time = 0.1f };
