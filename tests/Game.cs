@@ -102,9 +102,7 @@ public static class Game
         {
             GameObject door = Host.Objects().FirstOrDefault(o => o.name == "TrapDoor" && Free(o.transform.position + new Vector3(0f, 0f, 2f)));
             if (door != null) return door;
-            var manager = Find<AbilityManager>();
-            manager.SelectAbility(manager.GetPossible(1)[0]);
-            Do("wait 0.1");
+            Take(Find<AbilityManager>().GetPossible(1)[0].abilityName);
         }
     }
 
