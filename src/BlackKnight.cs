@@ -124,7 +124,7 @@ public class BlackKnight : MonoBehaviour
     
     private void OnTriggerEnter(Collider other)
     {
-        if (other.CompareTag("Projectile"))
+        if (other.CompareTag("Projectile") && state != State.Dead)
         {
             animator.SetTrigger("Hit");
             float damage = other.GetComponent<Projectile>().damage;

@@ -10,9 +10,11 @@ public class Dragon : MonoBehaviour, ITarget
 {
     public static GameObject knight;
     /// <summary>
-    /// Static count shared by all dragons; it goes up in Start and down once per death.
+    /// Static count shared by all dragons; it goes up in Start and down once per dragon, when it is
+    /// killed or otherwise removed.
     /// </summary>
     private static int count;
+    private bool dead;
     
     [SerializeField] private NavMeshAgent agent;
     [SerializeField] private Animator animator;
@@ -67,8 +69,9 @@ public class Dragon : MonoBehaviour, ITarget
     
     private void OnTriggerEnter(Collider other)
     {
-        if (other.CompareTag("Projectile"))
+        if (other.CompareTag("Projectile") && !dead)
         {
+            dead = true;
             count--;
             // Reaches zero only after every dragon that ran Start has been hit.
             if (count == 0)
@@ -81,5 +84,11 @@ public class Dragon : MonoBehaviour, ITarget
             
             Destroy(gameObject);
         }
+    }
+    
+    private void OnDestroy()
+    {
+        // A dragon removed without being killed, as when the scene unloads, leaves the count too.
+        if (!dead) count--;
     }
 }

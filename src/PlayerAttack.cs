@@ -16,6 +16,7 @@ public class PlayerAttack : MonoBehaviour
 
     PlayerInput playerInput;
     InputAction attack;
+    Action<InputAction.CallbackContext> onAttack;
 
     bool canAttack = true;
     public PrimaryStats primary;
@@ -39,12 +40,17 @@ public class PlayerAttack : MonoBehaviour
     void Start()
     {  
         // Attacks are ignored while the cooldown runs or when no primary is held.
-        attack.performed += _ => {
+        attack.performed += onAttack = _ => {
             if (canAttack && hasPrimary){
                 Attack();
                 StartCoroutine(AttackCooldown());
             }
         };
+    }
+
+    void OnDestroy(){
+        // The actions can outlive this player, so its handler goes with it.
+        attack.performed -= onAttack;
     }
 
     IEnumerator AttackCooldown(){

@@ -11,6 +11,7 @@ public class PlayerController : MonoBehaviour
 {
     PlayerInput playerInput;
     InputAction moveDirection, mousePosition, levitate, jump;
+    System.Action<InputAction.CallbackContext> onJump, onLevitate, onLevitateEnd;
     Rigidbody rb;
     Gravity gravity;
     [HideInInspector] public Animator animator;
@@ -53,13 +54,13 @@ public class PlayerController : MonoBehaviour
         dataManager = DataManager.Instance;
         mana = dataManager.PlayerData.mana;
 
-        jump.performed += _ => {
+        jump.performed += onJump = _ => {
             // Buffers a jump press for 7 physics steps, so it fires if the player lands within
             // that window.
             jumpBuffer = 7;
         };
 
-        levitate.performed += _ => { 
+        levitate.performed += onLevitate = _ => { 
             applyLevitation = true;
             // Levitating with invincibility turns damage off, and remembers to restore it on
             // release.
@@ -68,13 +69,20 @@ public class PlayerController : MonoBehaviour
                 returnDamage = true;
             }
         };
-        levitate.canceled += _ => {
+        levitate.canceled += onLevitateEnd = _ => {
             applyLevitation = false;
             if (returnDamage){
                 GetComponent<PlayerHit>().getDamage = true;
                 returnDamage = false;
             }
         };
+    }
+
+    void OnDestroy(){
+        // The actions can outlive this player, so its handlers go with it.
+        jump.performed -= onJump;
+        levitate.performed -= onLevitate;
+        levitate.canceled -= onLevitateEnd;
     }
 
     private void FixedUpdate(){

@@ -28,7 +28,7 @@ public class PlayerHit : MonoBehaviour
         int HOT = AbilityManager.AbilityCount(AbilityType.HOT);
         if ( HOT> 0 && health < maxHealth){
             // Each HOT stack heals 0.1% of max health per physics step.
-            health += HOT * (maxHealth / 1000f);
+            health = Mathf.Min(health + HOT * (maxHealth / 1000f), maxHealth);
             OnPlayerHit?.Invoke(health);
         }
     }

@@ -11,6 +11,7 @@ public class PlayerInteraction : MonoBehaviour
     GameObject activeObject;
     PlayerInput playerInput;
     InputAction interaction, drop;
+    Action<InputAction.CallbackContext> onInteract, onDrop;
 
     [SerializeField] GameObject[] itemDisplays;
     private void Awake() {
@@ -29,13 +30,19 @@ public class PlayerInteraction : MonoBehaviour
 
     void Start()
     {
-        interaction.performed += _ => {
+        interaction.performed += onInteract = _ => {
             if (activeObject != null && activeObject.CompareTag("Barrel")){
                 activeObject.GetComponent<Barrel>().Interact();
             }
         };
 
-        drop.performed += _ => DropPrimary();
+        drop.performed += onDrop = _ => DropPrimary();
+    }
+
+    void OnDestroy(){
+        // The actions can outlive this player, so its handlers go with it.
+        interaction.performed -= onInteract;
+        drop.performed -= onDrop;
     }
 
     void PickUpPrimary(GameObject primaryObject){

@@ -1,5 +1,5 @@
 // Stand-in for Unity: the engine's own loop. It wakes objects in Unity's order (Awake and OnEnable, Start before
-// the first update, OnDisable), runs frames of FixedUpdate, physics and Update, coroutines, Invoke, the
+// the first update, OnDisable, OnDestroy), runs frames of FixedUpdate, physics and Update, coroutines, Invoke, the
 // continuations of `await` on the main thread, deferred Destroy, scene loads and the input that the start feeds.
 using System;
 using System.Collections;
@@ -198,6 +198,7 @@ namespace UnityEngine
             if (obj is Component component)
             {
                 if (component.running) Send(component, "OnDisable");
+                if (component.awoken) Send(component, "OnDestroy");
                 component.running = false;
                 component.destroyed = true;
                 component.go.components.Remove(component);
@@ -209,6 +210,7 @@ namespace UnityEngine
             foreach (Component part in go.components.ToArray())
             {
                 if (part.running) Send(part, "OnDisable");
+                if (part.awoken) Send(part, "OnDestroy");
                 part.running = false;
                 part.destroyed = true;
             }

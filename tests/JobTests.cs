@@ -246,13 +246,23 @@ public class JobTests
     {
         Game.Start();
         Game.StartRun(-2);
-        Game.TakeStaff();
-        foreach (string ability in new[] { "Healing", "Shield", "Reborn", "Instashot" })
-            Game.Take(ability);
+        void ToTheKnight()
+        {
+            Game.TakeStaff();
+            foreach (string ability in new[] { "Healing", "Shield", "Reborn", "Instashot" })
+                Game.Take(ability);
+        }
+        ToTheKnight();
+        // A run left while dragons fly: the next fight's dragons still count from none.
+        for (int i = 0; i < 30 && Game.Find("Dragon") == null; i++) Game.ShootAt(Game.Find("Black Knight"));
+        Game.Do("press Pause", "click PauseMenu GoLobby", "wait 0.1", "value Movement 0 1", "wait 2.1");
+        ToTheKnight();
         GameObject knight = Game.Find("Black Knight"), exit = Game.Find("ExitPortal");
-        int hits = 0;
+        int hits = 0, deaths = 0;
         Action<float> hit = _ => hits++;
+        Action died = () => deaths++;
         PlayerHit.OnPlayerHit += hit;
+        BlackKnight.OnDeath += died;
         try
         {
             Vector3 player = Game.Player.transform.position, from = knight.transform.position;
@@ -272,10 +282,13 @@ public class JobTests
             Assert.Equal(0, Game.Count("DragonShot"));
             for (int i = 0; i < 30 && !exit.GetComponent<MeshRenderer>().enabled; i++) Game.ShootAt(knight);
             Assert.True(exit.GetComponent<MeshRenderer>().enabled);
+            Game.ShootAt(knight);
+            Assert.Equal(1, deaths);
         }
         finally
         {
             PlayerHit.OnPlayerHit -= hit;
+            BlackKnight.OnDeath -= died;
         }
     }
 
