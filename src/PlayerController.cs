@@ -88,8 +88,8 @@ public class PlayerController : MonoBehaviour
     private void FixedUpdate(){
         float maxMana = dataManager.PlayerData.mana;
 
-        // Mana stays full on difficulty 0 and on boss levels.
-        if ((int)dataManager.PlayerOptions.difficulty == 0 || LevelManager.IsBossLevel){
+        // Mana stays full on peaceful and on boss levels.
+        if (dataManager.PlayerOptions.difficulty == Difficulty.peaceful || LevelManager.IsBossLevel){
             mana = maxMana;
         }
         

@@ -52,8 +52,8 @@ public class PlayerHit : MonoBehaviour
             realDmg *= 0.5f;
         }
 
-        // No damage is taken while getDamage is off or on the default difficulty.
-        health -= (getDamage && difficulty != default(Difficulty) ? realDmg : 0);
+        // No damage is taken while getDamage is off or on peaceful.
+        health -= (getDamage && difficulty != Difficulty.peaceful ? realDmg : 0);
 
         if (health <= 0){
             // Reborn restores full health once and is used up.
