@@ -189,14 +189,13 @@ public class BlackKnight : MonoBehaviour
         /// <summary>
         /// Starts inverted so the first added attack sets both bounds.
         /// </summary>
-        public Interval<float> extremesRange = new Interval<float>(float.MaxValue, float.MinValue);
+        public Interval<float> extremesDamage = new Interval<float>(float.MaxValue, float.MinValue);
         
         public void AddAttack(Attack attack)
         {
             attacks.Add(attack);
-            // These bounds track attack damage, not range.
-            extremesRange.min = Mathf.Min(extremesRange.min, attack.attackDamage);
-            extremesRange.max = Mathf.Max(extremesRange.max, attack.attackDamage);
+            extremesDamage.min = Mathf.Min(extremesDamage.min, attack.attackDamage);
+            extremesDamage.max = Mathf.Max(extremesDamage.max, attack.attackDamage);
         }
 
         public List<Attack> GetPossible(float distance)

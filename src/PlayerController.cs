@@ -206,9 +206,9 @@ public class PlayerController : MonoBehaviour
 
         // Rotates the velocity into the player's yaw frame, giving the strafe (x) and forward (z)
         // values for the animator.
-        Vector3 tempDirection = Quaternion.Euler(0, -currentYAngle, 0) * rb.velocity;
+        Vector3 localVelocity = Quaternion.Euler(0, -currentYAngle, 0) * rb.velocity;
 
-        return new Vector2(tempDirection.x, tempDirection.z).normalized;
+        return new Vector2(localVelocity.x, localVelocity.z).normalized;
     }
 
     void MovePlayerWrapper(){

@@ -79,8 +79,8 @@ public class PlayerInteraction : MonoBehaviour
     void DropPrimary(){
         GetComponent<PlayerAttack>().DropPrimary();
 
-        foreach (GameObject i in itemDisplays){
-            i.SetActive(false);
+        foreach (GameObject display in itemDisplays){
+            display.SetActive(false);
         }
     }
 
