@@ -65,7 +65,7 @@ public class AbilityManager : MonoBehaviour
         foreach (var ability in allAbilities)
         {
             // Keeps an ability if it is not active yet, or if it is stackable.
-            if (!(!activeAbilities.Contains(ability) || ability.stackable)) continue;
+            if (activeAbilities.Contains(ability) && !ability.stackable) continue;
             possible.Add(ability);
         }
         
